@@ -1,0 +1,13 @@
+using FullInspector.Internal;
+using UnityEngine;
+
+namespace FullInspector.Generated
+{
+    /// <summary>
+    /// The empty menu path hides this storage component from the Add Component menu.
+    /// </summary>
+    [AddComponentMenu("")]
+    public class Generated_AudioTool_AudioBankField_MonoBehaviourStorage : fiPropertyDrawerMonoBehaviorContainer<AudioTool.AudioBankField>
+    {
+    }
+}

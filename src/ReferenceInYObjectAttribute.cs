@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Marker attribute with no data.
+/// </summary>
+public class ReferenceInYObjectAttribute : System.Attribute
+{
+  public ReferenceInYObjectAttribute()
+  {
+
+  }
+}
