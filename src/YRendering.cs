@@ -6,7 +6,7 @@ public static class YRendering {
 	public static Material DrawingMaterial {
 		get {
 			if (drawingMaterial == null) {
-				drawingMaterial = null;
+				drawingMaterial = new Material(Shader.Find("Hidden/Internal-Colored"));
 			}
 			return drawingMaterial;
 		}
