@@ -194,16 +194,16 @@ namespace UnityEngine
         internal static IDisposable DeferWakes()
         {
             deferDepth++;
-            return new Deferral(objects.Count);
+            return new Deferral(new HashSet<GameObject>(objects));
         }
 
         private sealed class Deferral : IDisposable
         {
-            private readonly int firstObject;
+            private readonly HashSet<GameObject> existing;
 
-            public Deferral(int firstObject)
+            public Deferral(HashSet<GameObject> existing)
             {
-                this.firstObject = firstObject;
+                this.existing = existing;
             }
 
             public void Dispose()
@@ -213,7 +213,7 @@ namespace UnityEngine
                 {
                     return;
                 }
-                var toWake = objects.Skip(Math.Min(firstObject, objects.Count)).SelectMany(o => o.components).Concat(pendingWakes).Distinct().ToList();
+                var toWake = objects.Where(o => !existing.Contains(o)).SelectMany(o => o.components).Concat(pendingWakes).Distinct().ToList();
                 pendingWakes.Clear();
                 foreach (Component c in toWake)
                 {
