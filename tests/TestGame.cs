@@ -76,6 +76,20 @@ namespace Tests
             return this;
         }
 
+        /// <summary>Runs frames until the condition holds; false if it never did.</summary>
+        public static bool WaitUntil(Func<bool> condition, int maxFrames = 600)
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                if (condition())
+                {
+                    return true;
+                }
+                Engine.Frame(GameHost.FrameTime);
+            }
+            return condition();
+        }
+
         public string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
 
         public static bool Playing(string clipName)
