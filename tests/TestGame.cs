@@ -61,6 +61,11 @@ namespace Tests
             throw new MissingFieldException(name);
         }
 
+        public static void SetField(object target, string name, object value)
+        {
+            Example.Scenes.Set(target, name, value);
+        }
+
         /// <summary>Runs commands, one a line, as typed into the start.</summary>
         public string Run(string commands)
         {
