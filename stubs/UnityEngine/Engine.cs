@@ -57,7 +57,7 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             Rewired.ReInput.BeginFrame();
 
-            SendToAll("Start", b => !b.started, b => b.started = true);
+            SendToAll("Start", b => !b.state.started, b => b.state.started = true);
 
             float frameDeltaTime = Time.deltaTime;
             fixedAccumulator += Time.deltaTime;
@@ -67,7 +67,7 @@ namespace UnityEngine
                 fixedAccumulator -= Time.fixedDeltaTime;
                 steps++;
                 Time.deltaTime = Time.fixedDeltaTime;
-                SendToAll("FixedUpdate", b => b.started, null);
+                SendToAll("FixedUpdate", b => b.state.started, null);
                 Physics2D.Step(Time.fixedDeltaTime);
             }
             if (steps == 8)
@@ -76,18 +76,18 @@ namespace UnityEngine
             }
             Time.deltaTime = frameDeltaTime;
 
-            SendToAll("Update", b => b.started, null);
+            SendToAll("Update", b => b.state.started, null);
             foreach (Component c in ActiveComponents<Component>())
             {
                 c.EngineFrame();
             }
             foreach (MonoBehaviour b in ActiveComponents<MonoBehaviour>())
             {
-                foreach (IEnumerator routine in b.coroutines.ToArray())
+                foreach (IEnumerator routine in b.state.coroutines.ToArray())
                 {
-                    if (b.coroutines.Contains(routine) && !routine.MoveNext())
+                    if (b.state.coroutines.Contains(routine) && !routine.MoveNext())
                     {
-                        b.coroutines.Remove(routine);
+                        b.state.coroutines.Remove(routine);
                     }
                 }
             }
@@ -126,7 +126,7 @@ namespace UnityEngine
 
         public static IEnumerable<GameObject> SceneObjects()
         {
-            return objects.Where(o => !o.destroyed).ToArray();
+            return objects.Where(o => !o.state.destroyed).ToArray();
         }
 
         public static void AddResource(string path, Object asset)
@@ -139,7 +139,7 @@ namespace UnityEngine
             LayerMask.names[layer] = layerName;
         }
 
-        /// <summary>Ends the run: quit messages, every object destroyed, every registry emptied.</summary>
+        /// <summary>Ends the run: quit messages, every object state.destroyed, every registry emptied.</summary>
         public static void Reset()
         {
             SendQuit();
@@ -230,11 +230,11 @@ namespace UnityEngine
                 return;
             }
             GameObject go = c.gameObject;
-            if (c.awoken || c.destroyed || go.isPrefab || !go.activeInHierarchy)
+            if (c.state.awoken || c.state.destroyed || go.isPrefab || !go.activeInHierarchy)
             {
                 return;
             }
-            c.awoken = true;
+            c.state.awoken = true;
             Send(c, "Awake");
             if (!(c is Behaviour) || ((Behaviour)c).enabled)
             {
@@ -244,35 +244,35 @@ namespace UnityEngine
 
         internal static void EnableComponent(Component c)
         {
-            if (c.enabledSent || c.destroyed || !c.gameObject.activeInHierarchy)
+            if (c.state.enabledSent || c.state.destroyed || !c.gameObject.activeInHierarchy)
             {
                 return;
             }
-            c.enabledSent = true;
+            c.state.enabledSent = true;
             c.EngineEnable();
             Send(c, "OnEnable");
         }
 
         internal static void DisableComponent(Component c)
         {
-            if (!c.enabledSent)
+            if (!c.state.enabledSent)
             {
                 return;
             }
-            c.enabledSent = false;
+            c.state.enabledSent = false;
             Send(c, "OnDisable");
             c.EngineDisable();
         }
 
         internal static void SendEnable(GameObject go)
         {
-            if (!go.activeSelf || go.destroyed)
+            if (!go.activeSelf || go.state.destroyed)
             {
                 return;
             }
             foreach (Component c in go.components.ToArray())
             {
-                if (!c.awoken)
+                if (!c.state.awoken)
                 {
                     WakeIfReady(c);
                 }
@@ -297,7 +297,7 @@ namespace UnityEngine
                     var mono = c as MonoBehaviour;
                     if (mono != null)
                     {
-                        mono.coroutines.Clear();
+                        mono.state.coroutines.Clear();
                     }
                 }
             }
@@ -313,7 +313,7 @@ namespace UnityEngine
 
         internal static void DestroyNow(Object obj)
         {
-            if (obj.destroyed)
+            if (obj.state.destroyed)
             {
                 return;
             }
@@ -329,13 +329,13 @@ namespace UnityEngine
                 {
                     foreach (Component c in t.gameObject.components.ToArray())
                     {
-                        if (c.awoken)
+                        if (c.state.awoken)
                         {
                             Send(c, "OnDestroy");
                         }
-                        c.destroyed = true;
+                        c.state.destroyed = true;
                     }
-                    t.gameObject.destroyed = true;
+                    t.gameObject.state.destroyed = true;
                     objects.Remove(t.gameObject);
                 }
                 if (go.transform.parent != null)
@@ -348,13 +348,13 @@ namespace UnityEngine
             if (component != null)
             {
                 DisableComponent(component);
-                if (component.awoken)
+                if (component.state.awoken)
                 {
                     Send(component, "OnDestroy");
                 }
                 component.gameObject.components.Remove(component);
             }
-            obj.destroyed = true;
+            obj.state.destroyed = true;
         }
 
         private static void EndOfFrame()
@@ -383,7 +383,7 @@ namespace UnityEngine
             Scene previous = SceneManager.activeScene;
             foreach (GameObject go in objects.ToArray())
             {
-                if (!go.destroyed && go.transform.parent == null && !go.keepOnLoad)
+                if (!go.state.destroyed && go.transform.parent == null && !go.keepOnLoad)
                 {
                     DestroyNow(go);
                 }
@@ -400,7 +400,7 @@ namespace UnityEngine
 
         private static void SendQuit()
         {
-            foreach (MonoBehaviour b in objects.SelectMany(o => o.components).OfType<MonoBehaviour>().Where(b => b.awoken && !b.destroyed).ToArray())
+            foreach (MonoBehaviour b in objects.SelectMany(o => o.components).OfType<MonoBehaviour>().Where(b => b.state.awoken && !b.state.destroyed).ToArray())
             {
                 Send(b, "OnApplicationQuit");
             }
@@ -413,7 +413,7 @@ namespace UnityEngine
             {
                 if (go.activeInHierarchy)
                 {
-                    list.AddRange(go.components.OfType<T>().Where(c => c.awoken && (!(c is Behaviour) || ((Behaviour)(Component)c).enabled)));
+                    list.AddRange(go.components.OfType<T>().Where(c => c.state.awoken && (!(c is Behaviour) || ((Behaviour)(Component)c).enabled)));
                 }
             }
             return list;

@@ -11,19 +11,35 @@ namespace UnityEngine
 {
     public class Object
     {
-        internal bool destroyed;
+        private readonly EngineState engineState = new EngineState();
+
+        /// <summary>
+        /// What the engine keeps of the object, out of reach of reflection over the scripts'
+        /// fields and properties, as native state would be.
+        /// </summary>
+        internal EngineState state { get { return engineState; } }
+
+        internal sealed class EngineState
+        {
+            public bool destroyed;
+            public bool awoken;
+            public bool started;
+            public bool enabledSent;
+            public GameObject gameObject;
+            public readonly List<IEnumerator> coroutines = new List<IEnumerator>();
+        }
         private string objectName = string.Empty;
 
         public string name
         {
-            get { var c = this as Component; return c != null && c.gameObjectValue != null ? c.gameObjectValue.name : objectName; }
-            set { var c = this as Component; if (c != null && c.gameObjectValue != null) { c.gameObjectValue.name = value; } else { objectName = value; } }
+            get { var c = this as Component; return c != null && c.state.gameObject != null ? c.state.gameObject.name : objectName; }
+            set { var c = this as Component; if (c != null && c.state.gameObject != null) { c.state.gameObject.name = value; } else { objectName = value; } }
         }
 
         public static bool operator ==(Object a, Object b)
         {
-            bool aNull = ReferenceEquals(a, null) || a.destroyed;
-            bool bNull = ReferenceEquals(b, null) || b.destroyed;
+            bool aNull = ReferenceEquals(a, null) || a.state.destroyed;
+            bool bNull = ReferenceEquals(b, null) || b.state.destroyed;
             if (aNull || bNull)
             {
                 return aNull && bNull;
@@ -43,7 +59,7 @@ namespace UnityEngine
 
         public override bool Equals(object other)
         {
-            return other is Object ? this == (Object)other : other == null && destroyed;
+            return other is Object ? this == (Object)other : other == null && state.destroyed;
         }
 
         public override int GetHashCode()
@@ -151,7 +167,7 @@ namespace UnityEngine
             this.name = name;
             bool isUI = components.Any(t => typeof(RectTransform).IsAssignableFrom(t) || t.Namespace == "UnityEngine.UI" || t.Namespace == "UnityEngine.EventSystems" || t.Name == "TextMeshProUGUI" || t == typeof(Canvas) || t == typeof(CanvasGroup));
             transformValue = isUI ? new RectTransform() : new Transform();
-            transformValue.gameObjectValue = this;
+            transformValue.state.gameObject = this;
             this.components.Add(transformValue);
             Engine.Register(this);
             foreach (Type t in components)
@@ -173,7 +189,7 @@ namespace UnityEngine
         {
             get
             {
-                return !destroyed && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+                return !state.destroyed && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
             }
         }
 
@@ -220,7 +236,7 @@ namespace UnityEngine
                 }
             }
             var component = (Component)Activator.CreateInstance(type, true);
-            component.gameObjectValue = this;
+            component.state.gameObject = this;
             component.name = name;
             components.Add(component);
             if (activeInHierarchy)
@@ -232,7 +248,7 @@ namespace UnityEngine
 
         internal void AddClonedComponent(Component component)
         {
-            component.gameObjectValue = this;
+            component.state.gameObject = this;
             components.Add(component);
         }
 
@@ -243,12 +259,12 @@ namespace UnityEngine
 
         public Component GetComponent(Type type)
         {
-            return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
+            return components.FirstOrDefault(c => !c.state.destroyed && type.IsInstanceOfType(c));
         }
 
         public T[] GetComponents<T>()
         {
-            return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
+            return components.Where(c => !c.state.destroyed && c is T).Cast<T>().ToArray();
         }
 
         public T GetComponentInChildren<T>()
@@ -264,11 +280,10 @@ namespace UnityEngine
 
     public class Component : Object
     {
-        internal GameObject gameObjectValue;
 
-        public GameObject gameObject { get { return gameObjectValue; } }
+        public GameObject gameObject { get { return state.gameObject; } }
 
-        public Transform transform { get { return gameObjectValue.transform; } }
+        public Transform transform { get { return state.gameObject.transform; } }
 
         public string tag { get { return gameObject.tag; } }
 
@@ -282,9 +297,6 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
 
-        internal bool awoken;
-        internal bool started;
-        internal bool enabledSent;
 
         /// <summary>Engine hooks for built-in components: enable, disable and the per-frame tick.</summary>
         internal virtual void EngineEnable() { }
@@ -308,7 +320,7 @@ namespace UnityEngine
                     return;
                 }
                 enabledValue = value;
-                if (gameObject != null && gameObject.activeInHierarchy && awoken)
+                if (gameObject != null && gameObject.activeInHierarchy && state.awoken)
                 {
                     if (value)
                     {
@@ -322,30 +334,28 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return !destroyed && enabled && gameObject.activeInHierarchy; } }
+        public bool isActiveAndEnabled { get { return !state.destroyed && enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
     {
-        internal readonly List<IEnumerator> coroutines = new List<IEnumerator>();
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine.MoveNext())
             {
-                coroutines.Add(routine);
+                state.coroutines.Add(routine);
             }
             return new Coroutine(routine);
         }
 
         public void StopCoroutine(Coroutine routine)
         {
-            coroutines.Remove(routine.routine);
+            state.coroutines.Remove(routine.routine);
         }
 
         public void StopAllCoroutines()
         {
-            coroutines.Clear();
+            state.coroutines.Clear();
         }
 
         public static void print(object message)
@@ -550,7 +560,7 @@ namespace UnityEngine
             {
                 clone.components.Clear();
                 clone.transformValue = new RectTransform();
-                clone.transformValue.gameObjectValue = clone;
+                clone.transformValue.state.gameObject = clone;
                 clone.components.Add(clone.transformValue);
             }
             clone.layer = source.layer;
@@ -561,7 +571,7 @@ namespace UnityEngine
             clone.transform.localPosition = source.transform.localPosition;
             clone.transform.localRotation = source.transform.localRotation;
             clone.transform.localScale = source.transform.localScale;
-            foreach (Component c in source.components.Where(c => !(c is Transform) && !c.destroyed))
+            foreach (Component c in source.components.Where(c => !(c is Transform) && !c.state.destroyed))
             {
                 var copy = (Component)Activator.CreateInstance(c.GetType(), true);
                 copy.name = clone.name;

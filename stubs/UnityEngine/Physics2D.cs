@@ -131,13 +131,13 @@ namespace UnityEngine
 
         private static List<Collider2D> ActiveColliders()
         {
-            return Engine.SceneObjects().Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<Collider2D>()).Where(c => c.enabled && c.awoken).ToList();
+            return Engine.SceneObjects().Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<Collider2D>()).Where(c => c.enabled && c.state.awoken).ToList();
         }
 
         /// <summary>One step: forces and drag move the bodies, then contacts are resolved and reported.</summary>
         internal static void Step(float dt)
         {
-            foreach (Rigidbody2D body in Engine.SceneObjects().Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<Rigidbody2D>()).Where(b => b.awoken))
+            foreach (Rigidbody2D body in Engine.SceneObjects().Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<Rigidbody2D>()).Where(b => b.state.awoken))
             {
                 body.velocity += body.force / body.mass * dt;
                 body.velocity *= 1f / (1f + dt * body.drag);
@@ -189,7 +189,7 @@ namespace UnityEngine
             {
                 Collider2D a = ended.Item1;
                 Collider2D b = ended.Item2;
-                if (a.destroyed || b.destroyed)
+                if (a.state.destroyed || b.state.destroyed)
                 {
                     continue;
                 }
