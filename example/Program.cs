@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 namespace Example
 {
@@ -10,6 +11,8 @@ namespace Example
     {
         public static int Main(string[] args)
         {
+            // As the player does, a script's exception is logged and the frame goes on.
+            Engine.ThrowExceptions = false;
             var host = new GameHost();
             Console.WriteLine(host.Look());
             string line;

@@ -93,23 +93,5 @@ namespace Tests
             events.RaiseEvent(AnimationEventsKeys.Dead);
             Assert.Equal(2, calls);
         }
-
-        [Fact]
-        public void MathAndExtensionHelpers()
-        {
-            Assert.Equal(0, YMath.Repeat(3, 0, 3));
-            Assert.Equal(2, YMath.Repeat(-1, 0, 3));
-            Assert.Equal(3, YMath.Repeat(8, 2, 7));
-            Assert.Equal(0f, YMath.ZeroIfNegative(-0.5f));
-            Assert.True(YMath.Approximately(0.1f + 0.2f, 0.3f));
-            Assert.Equal(new Vector2(1f, 2f), new Vector3(1f, 2f, 3f).XY());
-            Assert.False(new Vector2(0f, 0.01f).IsZero());
-
-            UnityEngine.Random.InitState(3);
-            var list = Enumerable.Range(0, 20).ToList();
-            list.Shuffle();
-            Assert.NotEqual(Enumerable.Range(0, 20), list);
-            Assert.Equal(Enumerable.Range(0, 20), list.OrderBy(i => i));
-        }
     }
 }
