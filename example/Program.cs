@@ -25,6 +25,7 @@ namespace Example
                 Console.WriteLine("> " + line.Trim());
                 Console.WriteLine(host.Execute(line));
             }
+            Console.WriteLine("the program has ended");
             return 0;
         }
     }
