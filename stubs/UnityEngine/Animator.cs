@@ -37,8 +37,6 @@ namespace UnityEngine
 
         public void SetTrigger(string name) { triggers.Add(name); }
 
-        public void ResetTrigger(string name) { triggers.Remove(name); }
-
         /// <summary>A trigger stays set until a transition uses it.</summary>
         public bool IsTriggerSet(string name) { return triggers.Contains(name); }
 
@@ -164,17 +162,9 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        private readonly string stateName;
-
         internal AnimatorStateInfo(AnimatorState state, float time)
         {
-            stateName = state.Name;
-            normalizedTime = state.Length > 0f ? time / state.Length : 1f;
         }
-
-        public float normalizedTime { get; private set; }
-
-        public bool IsName(string name) { return stateName == name; }
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
@@ -243,14 +233,8 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.Assertions
 {
+    /// <summary>The scripts only name the namespace.</summary>
     public static class Assert
     {
-        public static void IsNotNull(object value)
-        {
-            if (value == null || (value is Object && (Object)value == null))
-            {
-                throw new Exception("Assertion failed: value is null");
-            }
-        }
     }
 }

@@ -32,11 +32,6 @@ namespace UnityEngine
             sceneBuilders[sceneName] = build;
         }
 
-        public static bool HasScene(string sceneName)
-        {
-            return sceneBuilders.ContainsKey(sceneName);
-        }
-
         /// <summary>Loads the first scene at once, as the player does when it starts.</summary>
         public static void Start(string sceneName)
         {

@@ -62,7 +62,6 @@ namespace UnityEngine
         public static void LogError(object message) { Write("[Error] " + message); }
         public static void LogException(Exception exception) { Write("[Exception] " + exception); }
         public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
     }
 
     public static class Resources
@@ -183,7 +182,6 @@ namespace UnityEngine
     {
         public bool blocksRaycasts = true;
         public bool interactable = true;
-        public float alpha = 1f;
     }
 
     public class Sprite : Object
@@ -227,8 +225,6 @@ namespace UnityEngine
         internal MinMaxCurve startSpeed = new MinMaxCurve(5f);
 
         public bool isEmitting { get; private set; }
-
-        public bool isPlaying { get { return isEmitting; } }
 
         public MainModule main { get { return new MainModule(this); } }
 

@@ -95,11 +95,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            Engine.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component).gameObject;
@@ -156,7 +151,6 @@ namespace UnityEngine
         internal Transform transformValue;
 
         public int layer;
-        public string tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
 
@@ -272,10 +266,6 @@ namespace UnityEngine
             return transform.SelfAndDescendants().Select(t => t.gameObject).Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
         }
 
-        public T[] GetComponentsInChildren<T>()
-        {
-            return transform.SelfAndDescendants().SelectMany(t => t.gameObject.GetComponents<T>()).ToArray();
-        }
     }
 
     public class Component : Object
@@ -285,8 +275,6 @@ namespace UnityEngine
 
         public Transform transform { get { return state.gameObject.transform; } }
 
-        public string tag { get { return gameObject.tag; } }
-
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 
         public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
@@ -294,8 +282,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
 
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-
-        public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
 
 
         /// <summary>Engine hooks for built-in components: enable, disable and the per-frame tick.</summary>
@@ -347,21 +333,6 @@ namespace UnityEngine
             }
             return new Coroutine(routine);
         }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            state.coroutines.Remove(routine.routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            state.coroutines.Clear();
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 
     public sealed class Coroutine
@@ -389,7 +360,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         private Transform parentValue;
         internal readonly List<Transform> children = new List<Transform>();
@@ -407,8 +378,6 @@ namespace UnityEngine
         public Transform root { get { return parentValue == null ? this : parentValue.root; } }
 
         public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index) { return children[index]; }
 
         public Vector3 position
         {
@@ -484,12 +453,6 @@ namespace UnityEngine
             return new Vector3(local.x / scale.x, local.y / scale.y, local.z / scale.z);
         }
 
-        public Vector3 right { get { return rotation * Vector3.right; } }
-
-        public Vector3 up { get { return rotation * Vector3.up; } }
-
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
-
         internal IEnumerable<Transform> SelfAndDescendants()
         {
             yield return this;
@@ -500,11 +463,6 @@ namespace UnityEngine
                     yield return t;
                 }
             }
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return children.ToList().GetEnumerator();
         }
     }
 
@@ -564,7 +522,6 @@ namespace UnityEngine
                 clone.components.Add(clone.transformValue);
             }
             clone.layer = source.layer;
-            clone.tag = source.tag;
             clone.activeSelfValue = source.activeSelfValue;
             map[source] = clone;
             map[source.transform] = clone.transform;

@@ -16,7 +16,6 @@ namespace UnityEngine
         public Vector2 velocity;
         public float mass = 1f;
         public float drag;
-        public float angularVelocity;
         internal Vector2 force;
 
         public Vector2 position
@@ -89,9 +88,7 @@ namespace UnityEngine
         public Rigidbody2D rigidbody { get; internal set; }
         public Rigidbody2D otherRigidbody { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
         public ContactPoint2D[] contacts { get; internal set; }
-        public Vector2 relativeVelocity { get { return contacts[0].relativeVelocity; } }
     }
 
     public static class Physics2D
@@ -111,11 +108,6 @@ namespace UnityEngine
                 ignored.Remove((collider1, collider2));
                 ignored.Remove((collider2, collider1));
             }
-        }
-
-        public static bool GetIgnoreCollision(Collider2D collider1, Collider2D collider2)
-        {
-            return ignored.Contains((collider1, collider2));
         }
 
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius)
