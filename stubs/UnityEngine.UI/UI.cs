@@ -1,4 +1,4 @@
-// Stand-in for Unity UI and its event system: selection, submit/cancel/pointer events sent to
+// Stand-in for Unity UI and its event system, and for TextMesh Pro's UI text: selection, submit/cancel/pointer events sent to
 // the handlers of an object, selectables and buttons. Nothing is drawn.
 using System;
 using System.Collections.Generic;
