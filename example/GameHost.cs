@@ -26,7 +26,7 @@ namespace Example
             Engine.Start(Scenes.MainMenu);
         }
 
-        public bool HasEnded { get; private set; }
+        public bool HasEnded { get { return Engine.HasQuit; } }
 
         /// <summary>Runs one command and returns it with the lines of the screen that it changed.</summary>
         public string Execute(string line)
@@ -41,10 +41,6 @@ namespace Example
             catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
             {
                 result = "usage: click NAME | press PLAYER ACTION | release PLAYER ACTION | axis PLAYER X Y | wait FRAMES | look | quit";
-            }
-            if (Engine.HasQuit)
-            {
-                HasEnded = true;
             }
             if (words.Length > 0 && words[0] == "look")
             {

@@ -24,9 +24,6 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController;
         public AnimatorUpdateMode updateMode;
 
-        /// <summary>The state the controller is in, or null before its first frame.</summary>
-        public string CurrentStateName { get { return current == null ? null : current.Name; } }
-
         public void SetBool(string name, bool value) { bools[name] = value; }
 
         public bool GetBool(string name) { bool value; bools.TryGetValue(name, out value); return value; }
@@ -69,7 +66,7 @@ namespace UnityEngine
                         AnimatorState previous = current;
                         foreach (StateMachineBehaviour b in previous.Behaviours)
                         {
-                            b.OnStateExit(this, new AnimatorStateInfo(previous, stateTime), 0);
+                            b.OnStateExit(this, new AnimatorStateInfo(), 0);
                         }
                         Enter(controller.State(t.To));
                         break;
@@ -84,7 +81,7 @@ namespace UnityEngine
             AnimatorState state = current;
             foreach (StateMachineBehaviour b in state.Behaviours)
             {
-                b.OnStateUpdate(this, new AnimatorStateInfo(state, stateTime), 0);
+                b.OnStateUpdate(this, new AnimatorStateInfo(), 0);
             }
         }
 
@@ -111,7 +108,7 @@ namespace UnityEngine
             }
             foreach (StateMachineBehaviour b in state.Behaviours)
             {
-                b.OnStateEnter(this, new AnimatorStateInfo(state, 0f), 0);
+                b.OnStateEnter(this, new AnimatorStateInfo(), 0);
             }
         }
     }
@@ -162,9 +159,6 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal AnimatorStateInfo(AnimatorState state, float time)
-        {
-        }
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject

@@ -134,7 +134,7 @@ namespace UnityEngine
             LayerMask.names[layer] = layerName;
         }
 
-        /// <summary>Ends the run: quit messages, every object state.destroyed, every registry emptied.</summary>
+        /// <summary>Ends the run: quit messages, every object destroyed, every registry emptied.</summary>
         public static void Reset()
         {
             SendQuit();
@@ -168,7 +168,6 @@ namespace UnityEngine
 
         internal static void Register(GameObject go)
         {
-            go.inScene = true;
             objects.Add(go);
         }
 
@@ -401,7 +400,8 @@ namespace UnityEngine
             }
         }
 
-        private static List<T> ActiveComponents<T>() where T : Component
+        /// <summary>The awoken components of active objects; behaviours only while enabled.</summary>
+        internal static List<T> ActiveComponents<T>() where T : Component
         {
             var list = new List<T>();
             foreach (GameObject go in objects.ToArray())

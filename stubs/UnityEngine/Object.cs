@@ -147,8 +147,7 @@ namespace UnityEngine
         internal bool activeSelfValue = true;
         internal bool keepOnLoad;
         internal bool isPrefab;
-        internal bool inScene;
-        internal Transform transformValue;
+        private readonly Transform transformValue;
 
         public int layer;
 
@@ -231,7 +230,6 @@ namespace UnityEngine
             }
             var component = (Component)Activator.CreateInstance(type, true);
             component.state.gameObject = this;
-            component.name = name;
             components.Add(component);
             if (activeInHierarchy)
             {
@@ -270,7 +268,6 @@ namespace UnityEngine
 
     public class Component : Object
     {
-
         public GameObject gameObject { get { return state.gameObject; } }
 
         public Transform transform { get { return state.gameObject.transform; } }
@@ -282,7 +279,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
 
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-
 
         /// <summary>Engine hooks for built-in components: enable, disable and the per-frame tick.</summary>
         internal virtual void EngineEnable() { }
@@ -331,17 +327,14 @@ namespace UnityEngine
             {
                 state.coroutines.Add(routine);
             }
-            return new Coroutine(routine);
+            return new Coroutine();
         }
     }
 
     public sealed class Coroutine
     {
-        internal readonly IEnumerator routine;
-
-        internal Coroutine(IEnumerator routine)
+        internal Coroutine()
         {
-            this.routine = routine;
         }
     }
 
@@ -438,7 +431,7 @@ namespace UnityEngine
 
         public Transform Find(string childName)
         {
-            return children.FirstOrDefault(c => c.name == childName || c.gameObject.name == childName);
+            return children.FirstOrDefault(c => c.name == childName);
         }
 
         public Vector3 TransformPoint(Vector3 point)
@@ -513,14 +506,7 @@ namespace UnityEngine
 
         private static GameObject CloneHierarchy(GameObject source, Dictionary<Object, Object> map)
         {
-            var clone = new GameObject(source.name);
-            if (source.transform is RectTransform && !(clone.transform is RectTransform))
-            {
-                clone.components.Clear();
-                clone.transformValue = new RectTransform();
-                clone.transformValue.state.gameObject = clone;
-                clone.components.Add(clone.transformValue);
-            }
+            var clone = new GameObject(source.name, source.transform is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]);
             clone.layer = source.layer;
             clone.activeSelfValue = source.activeSelfValue;
             map[source] = clone;
@@ -531,7 +517,6 @@ namespace UnityEngine
             foreach (Component c in source.components.Where(c => !(c is Transform) && !c.state.destroyed))
             {
                 var copy = (Component)Activator.CreateInstance(c.GetType(), true);
-                copy.name = clone.name;
                 clone.AddClonedComponent(copy);
                 map[c] = copy;
             }

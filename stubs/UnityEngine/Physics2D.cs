@@ -94,7 +94,7 @@ namespace UnityEngine
     public static class Physics2D
     {
         private static readonly HashSet<(Collider2D, Collider2D)> ignored = new HashSet<(Collider2D, Collider2D)>();
-        private static Dictionary<(Collider2D, Collider2D), bool> touching = new Dictionary<(Collider2D, Collider2D), bool>();
+        private static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
         public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true)
         {
@@ -112,7 +112,7 @@ namespace UnityEngine
 
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius)
         {
-            return ActiveColliders().Where(c => (c.WorldCenter - point).magnitude <= radius + c.WorldRadius).ToArray();
+            return Engine.ActiveComponents<Collider2D>().Where(c => (c.WorldCenter - point).magnitude <= radius + c.WorldRadius).ToArray();
         }
 
         internal static void Reset()
@@ -121,15 +121,10 @@ namespace UnityEngine
             touching.Clear();
         }
 
-        private static List<Collider2D> ActiveColliders()
-        {
-            return Engine.SceneObjects().Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<Collider2D>()).Where(c => c.enabled && c.state.awoken).ToList();
-        }
-
         /// <summary>One step: forces and drag move the bodies, then contacts are resolved and reported.</summary>
         internal static void Step(float dt)
         {
-            foreach (Rigidbody2D body in Engine.SceneObjects().Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<Rigidbody2D>()).Where(b => b.state.awoken))
+            foreach (Rigidbody2D body in Engine.ActiveComponents<Rigidbody2D>())
             {
                 body.velocity += body.force / body.mass * dt;
                 body.velocity *= 1f / (1f + dt * body.drag);
@@ -137,8 +132,8 @@ namespace UnityEngine
                 body.position += body.velocity * dt;
             }
 
-            List<Collider2D> colliders = ActiveColliders();
-            var now = new Dictionary<(Collider2D, Collider2D), bool>();
+            List<Collider2D> colliders = Engine.ActiveComponents<Collider2D>();
+            var now = new HashSet<(Collider2D, Collider2D)>();
             var reports = new List<KeyValuePair<string, object[]>>();
             for (int i = 0; i < colliders.Count; i++)
             {
@@ -160,8 +155,8 @@ namespace UnityEngine
                         continue;
                     }
                     var key = (a, b);
-                    bool wasTouching = touching.ContainsKey(key);
-                    now[key] = true;
+                    bool wasTouching = touching.Contains(key);
+                    now.Add(key);
                     if (a.isTrigger || b.isTrigger)
                     {
                         string message = wasTouching ? "OnTriggerStay2D" : "OnTriggerEnter2D";
@@ -177,7 +172,7 @@ namespace UnityEngine
                     reports.Add(new KeyValuePair<string, object[]>(collisionMessage, new object[] { MakeCollision(a, b, point, -normal, velocityB - velocityA), MakeCollision(b, a, point, normal, velocityA - velocityB) }));
                 }
             }
-            foreach (var ended in touching.Keys.Where(k => !now.ContainsKey(k)))
+            foreach (var ended in touching.Where(k => !now.Contains(k)))
             {
                 Collider2D a = ended.Item1;
                 Collider2D b = ended.Item2;
