@@ -157,7 +157,7 @@ public static class YReflections {
 									differentMembers.Add(prop.Name);
 								break;
 							}
-						} else if (_propType == YReflections.Types.Enum) {
+						} else if (_propType.IsEnum) {
 							Enum e1 = (System.Enum)prop.GetValue(monoTmp, null);
 							Enum e2 = (System.Enum)prop.GetValue(itemToSet, null);
 							if (!e1.Equals (e2)) {
@@ -229,7 +229,7 @@ public static class YReflections {
 									differentMembers.Add(field.Name);
 								break;
 							}
-						} else if (_fieldType == YReflections.Types.Enum) {
+						} else if (_fieldType.IsEnum) {
 							System.Enum e1 = (Enum) field.GetValue(monoTmp);
 							System.Enum e2 = (Enum) field.GetValue(itemToSet);
 

@@ -130,8 +130,12 @@ public static class YRendering {
 	}
 	
 	public static void DrawTriangle (Vector3 p0, Vector3 p1, Vector3 p2, Color color, bool wireframe) {
+		if (wireframe) {
+			DrawLines(color, p0, p1, p1, p2, p2, p0);
+			return;
+		}
 		DrawingMaterial.SetPass(0);
-		GL.Begin(wireframe ? GL.LINES : GL.TRIANGLES);
+		GL.Begin(GL.TRIANGLES);
 		GL.Color(color);
 		GL.Vertex3(p0.x, p0.y, p0.z);
 		GL.Vertex3(p1.x, p1.y, p1.z);

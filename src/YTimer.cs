@@ -10,7 +10,7 @@ public struct YTimer {
 	
 	public YTimer (float targetTime = 0f, float currentTime = 0f) {
 		this.targetTime = Mathf.Abs(targetTime);
-		this.currentTime = Mathf.Clamp(currentTime, 0f, targetTime);
+		this.currentTime = Mathf.Clamp(currentTime, 0f, this.targetTime);
 	}
 	
 	public float CurrentTime {

@@ -14,6 +14,8 @@ namespace Tests
         {
             var timer = new YTimer(-3f);
             Assert.Equal(3f, timer.TargetTime);
+            Assert.Equal(0f, timer.CurrentTime);
+            Assert.Equal(2f, new YTimer(-4f, 2f).CurrentTime);
             timer.CurrentTime = 5f;
             Assert.Equal(3f, timer.CurrentTime);
             Assert.False(timer.DecreaseToZero(1f));

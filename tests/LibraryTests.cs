@@ -20,8 +20,10 @@ namespace Tests
         public int A;
         public float B;
         public string C;
+        public System.DayOfWeek E;
 
         public bool D { get; set; }
+        public System.DayOfWeek F { get; set; }
     }
 
     public class LibraryTests
@@ -41,12 +43,14 @@ namespace Tests
 
             var common = new Item();
             var different = new List<string>();
-            YReflections.SetPublicMembersInCommon(ref common, new[] { new Item { A = 1, B = 2f, C = "x", D = true }, new Item { A = 1, B = 3f, C = "x" } }, ref different);
+            YReflections.SetPublicMembersInCommon(ref common, new[] { new Item { A = 1, B = 2f, C = "x", D = true, E = System.DayOfWeek.Friday, F = System.DayOfWeek.Monday }, new Item { A = 1, B = 3f, C = "x" } }, ref different);
             Assert.Equal(1, common.A);
             Assert.Equal(0f, common.B);
             Assert.Equal("x", common.C);
             Assert.False(common.D);
-            Assert.Equal(new[] { "D", "B" }, different);
+            Assert.Equal(System.DayOfWeek.Sunday, common.E);
+            Assert.Equal(System.DayOfWeek.Sunday, common.F);
+            Assert.Equal(new[] { "D", "F", "B", "E" }, different);
         }
 
         [Fact]
@@ -91,6 +95,11 @@ namespace Tests
             float half = Mathf.Sqrt(2f);
             Assert.Equal(new[] { Vector3.zero, new Vector3(half, -half) }, GL.Batches[0].Vertices);
             Assert.Equal(new[] { Vector3.zero, new Vector3(half, half) }, GL.Batches[5].Vertices);
+
+            GL.Batches.Clear();
+            YRendering.DrawTriangle(Vector3.zero, Vector3.right, Vector3.up, Color.white, true);
+            Assert.Equal(GL.LINES, GL.Batches.Single().Mode);
+            Assert.Equal(new[] { Vector3.zero, Vector3.right, Vector3.right, Vector3.up, Vector3.up, Vector3.zero }, GL.Batches.Single().Vertices);
         }
 
         [Fact]
