@@ -15,9 +15,9 @@ public class AutoDespawnParticles : MonoBehaviour
 
     protected void Update()
     {
-        // Checked every frame; a system that is not playing also counts as not emitting, so it
-        // should be playing before the first Update.
-        if (!particleSystem.isEmitting)
+        // Checked every frame; a system that is not playing and has no live particles counts as
+        // done, so it should be playing before the first Update.
+        if (!particleSystem.IsAlive())
         {
             if (pool != null) //if object managed by pool object
             {

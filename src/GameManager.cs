@@ -240,7 +240,7 @@ public class GameManager : Singleton<GameManager>
             Collider2D[] colliders = Physics2D.OverlapCircleAll(point, radius);
             foreach (Collider2D collider2D in colliders)
             {
-                if ((collider2D != c.collider) && (collider2D != c.otherCollider))
+                if ((collider2D != c.collider) && (collider2D != c.otherCollider) && (collider2D.attachedRigidbody != null))
                 {
                     Vector2 offset = collider2D.transform.position.XY() - point;
                     // The push grows with the speed of all three bodies. Scaling the offset by

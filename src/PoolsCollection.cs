@@ -39,17 +39,17 @@ public class PoolsCollection : MonoBehaviour {
                 // gives PrefabPool<Transform>.
                 Type prefabType = prefab.GetType();
                 if (string.IsNullOrEmpty(prefabType.Namespace) == true) {
-                    Type convertedType = executingAssembly.GetType(prefabType.Name);
+                    Type convertedType = Assembly.GetAssembly(prefabType).GetType(prefabType.Name);
                     object typedPool = CreatePrefabPool(Convert.ChangeType(prefab, convertedType), prefabPoolData.Precount, transform);
                     poolsByPrefab.Add(prefab.gameObject, typedPool);
                 }
                 else {
                     Assembly prefabAssembly;
-                    // The first assembly found for a namespace is cached and reused for every
-                    // later type in that namespace.
-                    if (assembliesByNamespace.TryGetValue(prefabType.Namespace, out prefabAssembly) == false) {
+                    // The assembly found for a namespace is cached, and replaced when a type of
+                    // that namespace lives in another assembly.
+                    if (assembliesByNamespace.TryGetValue(prefabType.Namespace, out prefabAssembly) == false || prefabAssembly != prefabType.Assembly) {
                         prefabAssembly = Assembly.GetAssembly(prefabType);
-                        assembliesByNamespace.Add(prefabType.Namespace, prefabAssembly);
+                        assembliesByNamespace[prefabType.Namespace] = prefabAssembly;
                     }
                     Type convertedType = prefabAssembly.GetType(prefabType.Namespace + "." + prefabType.Name);
                     object typedPool = CreatePrefabPool(Convert.ChangeType(prefab, convertedType), prefabPoolData.Precount, transform);
@@ -72,7 +72,9 @@ public class PoolsCollection : MonoBehaviour {
     /// Frees the key so a later collection with the same key can register.
     /// </summary>
     private void OnDestroy() {
-        GamePools.RemovePoolsCollection(collectionKey);
+        if (GamePools.GetPoolsCollection(collectionKey, false) == this) {
+            GamePools.RemovePoolsCollection(collectionKey);
+        }
     }
 
     /// <summary>

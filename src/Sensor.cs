@@ -174,7 +174,10 @@ public class Sensor : MonoBehaviour
     public void RemoveColliderToIgnore(Collider2D collider)
     {
         collidersToIgnore.Remove(collider);
-        // Reapplying the list does not undo the ignore for the removed collider.
+        if (!(this.collider == null))
+        {
+            Physics2D.IgnoreCollision(this.collider, collider, false);
+        }
         RefreshCollidersToIgnore();
     }
 }

@@ -115,8 +115,8 @@ public class UIButton : Button, ICancelHandler, IEventSystemHandler
     {
         base.OnPointerClick(eventData);
         // Clicks are ignored while navigation is turned off, such as during an InputDisablerSMB
-        // state, matching pad input.
-        if (!EventSystem.current.sendNavigationEvents)
+        // state, matching pad input, and while the button is not interactable.
+        if (!EventSystem.current.sendNavigationEvents || !this.IsInteractable())
         {
             return;
         }
@@ -139,7 +139,10 @@ public class UIButton : Button, ICancelHandler, IEventSystemHandler
     public override void OnSubmit(BaseEventData eventData)
     {
         base.OnSubmit(eventData);
-        this.Submit();
+        if (this.IsInteractable())
+        {
+            this.Submit();
+        }
     }
 
     public override void OnSelect(BaseEventData eventData)

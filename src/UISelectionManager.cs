@@ -134,9 +134,9 @@ public class UISelectionManager : MonoBehaviour
       {
         //Reset previous selection to normal highlighted state
         EventSystem.current.SetSelectedGameObject(null);
-        // Clearing first and then setting again forces the previous object back through its
+        // Clearing first and then setting again forces the reactivated object back through its
         // highlight transition.
-        EventSystem.current.SetSelectedGameObject(previousSelectedGameObject);
+        EventSystem.current.SetSelectedGameObject(currentSelectedGameObject);
 
         waitSelectionActivation = false;
       }

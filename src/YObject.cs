@@ -70,7 +70,8 @@ public sealed class YObject : MonoBehaviour
     // Get prop for type T
     if (properties.TryGetValue(type, out property))
     {
-      // An exact type match clears the slot even if it holds a different instance.
+      // An exact type match clears the slot only if it still holds this very instance.
+      if (!ReferenceEquals(property.GetValue(this, null), ybehaviour)) return false;
       property.SetValue(this, null, null);
       return true;
     }

@@ -58,9 +58,6 @@ public static class YReflections {
 		if (stackTraceSteps < 1) {
 			stackTraceSteps = 1;
 		}
-		// Frame 0 is this method, so one is added to skip it.
-		stackTraceSteps += 1;
-
 		StackTrace stackTrace = new StackTrace();
 		if (stackTraceSteps >= stackTrace.FrameCount) {
 			stackTraceSteps = stackTrace.FrameCount - 1;

@@ -85,10 +85,10 @@ public static class YRendering {
 		float halfWidth = Mathf.Abs(width) * 0.5f;
 		float halfHeight = Mathf.Abs(height) * 0.5f;
 		
-		DrawQuad(new Vector3(center.x - halfWidth, center.y + halfHeight),
-		         new Vector3(center.x + halfWidth, center.y + halfHeight),
-		         new Vector3(center.x + halfWidth, center.y - halfHeight),
-		         new Vector3(center.x - halfWidth, center.y - halfHeight),
+		DrawQuad(new Vector3(center.x - halfWidth, center.y + halfHeight, center.z),
+		         new Vector3(center.x + halfWidth, center.y + halfHeight, center.z),
+		         new Vector3(center.x + halfWidth, center.y - halfHeight, center.z),
+		         new Vector3(center.x - halfWidth, center.y - halfHeight, center.z),
 		         color, wireframe);
 	}
 	
@@ -313,7 +313,7 @@ public static class YRendering {
 				DrawTriangle(back, circlePoints[i], circlePoints[i + 1], color, false);
 			} else {
 				DrawLine(circlePoints[i], circlePoints[i + 1], color);
-				DrawLine(center, circlePoints[i], color);
+				DrawLine(back, circlePoints[i], color);
 				DrawLine(front, circlePoints[i], color);
 				DrawLine(front, circlePoints[i + 1], color);
 			}

@@ -54,6 +54,7 @@ namespace Tests
             Assert.Equal(3, Playing());
             Assert.Equal(0.8f, Object.FindObjectsOfType<AudioSource>().First().volume);
 
+            bank.AudioEvents.Insert(0, new AudioTrackEvent { AudioTrack = null });
             Engine.Frame(1.1f);
             Engine.Frame(0.01f);
             Assert.Equal(0, Playing());

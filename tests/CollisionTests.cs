@@ -17,6 +17,7 @@ namespace Tests
             var game = new TestGame().PlayTo(3);
             var third = GameManager.GetPlayer(2).GetComponent<Rigidbody2D>();
             var hit = GameManager.GetPlayer(1).GetComponent<Rigidbody2D>();
+            new GameObject("Wall", typeof(CircleCollider2D)).transform.position = new Vector3(0f, -2f);
             game.Run("press 0 Charge\nwait 30\naxis 0 1 0\nrelease 0 Charge\nwait 1\naxis 0 0 0");
             Assert.True(TestGame.WaitUntil(() => Time.timeScale < 1f, 60));
 

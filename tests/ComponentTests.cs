@@ -134,6 +134,9 @@ namespace Tests
             Engine.Frame(0.02f);
             Assert.Equal("enter Other;exit;", events);
             Assert.False(sensor.IsCollidingWith(GameLayers.Damage));
+            sensor.RemoveColliderToIgnore(other.GetComponent<Collider2D>());
+            Engine.Frame(0.02f);
+            Assert.Equal("enter Other;exit;enter Other;", events);
 
             GameObject trigger = new GameObject("Trigger", typeof(CircleCollider2D));
             trigger.GetComponent<CircleCollider2D>().isTrigger = true;

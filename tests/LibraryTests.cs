@@ -37,7 +37,7 @@ namespace Tests
             YReflections.GetInheritingClassesNames<YBehaviour>(out classes);
             Assert.Equal(new[] { "PlayerController" }, classes.Select(c => c.Key));
             Assert.StartsWith("PlayerController, Assembly-CSharp", classes[0].Value);
-            Assert.EndsWith("() -> Tests.LibraryTests.ReflectionsFindTypesCallersAndMembers()", YReflections.GetCallerLog());
+            Assert.Equal("CallerLog: Tests.LibraryTests.ReflectionsFindTypesCallersAndMembers()", YReflections.GetCallerLog());
             Assert.Equal("LibraryTests.ReflectionsFindTypesCallersAndMembers", YReflections.GetMethodName());
             Assert.Equal("Null", YReflections.GetMethodName(1000));
 
@@ -74,12 +74,12 @@ namespace Tests
         public void RenderingDrawsThroughGLWithTheColouredMaterial()
         {
             Engine.Reset();
-            YRendering.DrawQuad(new Vector3(1f, 1f), 2f, 4f, Color.red, false);
+            YRendering.DrawQuad(new Vector3(1f, 1f, 2f), 2f, 4f, Color.red, false);
             GL.Batch quad = GL.Batches.Single();
             Assert.Equal(GL.QUADS, quad.Mode);
             Assert.Equal(Color.red, quad.Color);
             Assert.Equal("Hidden/Internal-Colored", quad.Material.shader.name);
-            Assert.Equal(new[] { new Vector3(0f, -1f), new Vector3(0f, 3f), new Vector3(2f, 3f), new Vector3(2f, -1f) }, quad.Vertices);
+            Assert.Equal(new[] { new Vector3(0f, -1f, 2f), new Vector3(0f, 3f, 2f), new Vector3(2f, 3f, 2f), new Vector3(2f, -1f, 2f) }, quad.Vertices);
 
             GL.Batches.Clear();
             YRendering.DrawCircle(Vector3.zero, 1f, 7, Color.white, false);

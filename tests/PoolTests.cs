@@ -2,6 +2,18 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
+/// <summary>Prefab components of this assembly, one without a namespace and one in a namespace that another assembly also uses.</summary>
+public class GlobalMarker : MonoBehaviour
+{
+}
+
+namespace UnityEngine
+{
+    public class SharedNamespaceMarker : MonoBehaviour
+    {
+    }
+}
+
 namespace Tests
 {
     public class PoolTests
@@ -43,6 +55,25 @@ namespace Tests
             Assert.Equal(3, pool.PoolTransform.childCount);
             Assert.Null(GamePools.GetPoolsCollection("Pool").GetPrefabPool<Transform>(particlesPrefab.transform));
             Assert.Null(GamePools.GetPoolsCollection("Missing", false));
+
+            PoolsCollection original = GamePools.GetPoolsCollection("Pool");
+            PoolsCollection other = null;
+            Engine.Build(() =>
+            {
+                TestGame.SetField(new GameObject("Duplicate", typeof(PoolsCollection)).GetComponent<PoolsCollection>(), "collectionKey", "Pool");
+                other = new GameObject("Other", typeof(PoolsCollection)).GetComponent<PoolsCollection>();
+                TestGame.SetField(other, "collectionKey", "Other");
+                foreach (System.Type type in new[] { typeof(Transform), typeof(SharedNamespaceMarker), typeof(GlobalMarker) })
+                {
+                    var item = Engine.MakePrefab(new GameObject(type.Name, typeof(PrefabPoolItem))).GetComponent<PrefabPoolItem>();
+                    item.Prefab = type == typeof(Transform) ? item.transform : item.gameObject.AddComponent(type);
+                    other.Pools.Add(new PrefabPoolData { PrefabPoolItem = item, Precount = 1 });
+                }
+            });
+            Engine.Frame(0.01f);
+            Assert.Same(original, GamePools.GetPoolsCollection("Pool"));
+            Assert.Equal(3, other.transform.childCount);
+            Assert.NotNull(other.GetPrefabPool(other.Pools[2].PrefabPoolItem.GetComponent<GlobalMarker>()));
         }
 
         [Fact]
@@ -104,13 +135,17 @@ namespace Tests
             AutoDespawnParticles particles = pool.Spawn();
             particles.Initialise(pool);
             Engine.Frame(0.5f);
-            Assert.True(particles.gameObject.activeSelf);
             Engine.Frame(0.6f);
+            Engine.Frame(0.01f);
+            Assert.False(particles.ParticleSystem.isEmitting);
+            Assert.True(particles.gameObject.activeSelf);
+            Engine.Frame(0.5f);
             Engine.Frame(0.01f);
             Assert.False(particles.gameObject.activeSelf);
 
             AutoDespawnParticles orphan = Object.Instantiate(particlesPrefab);
-            Engine.Frame(1.2f);
+            Engine.Frame(1.1f);
+            Engine.Frame(0.6f);
             Engine.Frame(0.01f);
             Assert.True(orphan == null);
         }

@@ -54,6 +54,11 @@ namespace Tests
 
             credits.SetInteractable(false);
             Assert.False(credits.interactable);
+            events.Clear();
+            game.Run("click Credits");
+            credits.OnSubmit(null);
+            Assert.DoesNotContain("click", events);
+            Assert.DoesNotContain("submit", events);
         }
 
         [Fact]

@@ -28,9 +28,7 @@ namespace AudioTool
             // With a play volume of 0.8 and a scaler of 0.5, the track plays at 0.4.
             var volume = GetPlayVolume() * VolumeScaler;
 
-            // This stores the combined volume, not the scaler, so the next Update sees a
-            // difference whenever play volume isn't 1 and sends a rescale.
-            previousVolumeScaler = volume;
+            previousVolumeScaler = VolumeScaler;
 
             Track.Play(parent, volume);
         }
@@ -44,7 +42,7 @@ namespace AudioTool
 
             var volume = GetPlayVolume() * VolumeScaler;
 
-            previousVolumeScaler = volume;
+            previousVolumeScaler = VolumeScaler;
 
             Track.Play(position, volume);
         }
@@ -77,7 +75,7 @@ namespace AudioTool
 
         public virtual void Update()
         {
-            if (Application.isPlaying == false)
+            if (Application.isPlaying == false || Track == null)
                 return;
 
             // Compared through IsEqualTo rather than ==, so small float drift doesn't rescale
@@ -85,8 +83,6 @@ namespace AudioTool
             if (!AudioManagerUtilities.IsEqualTo(VolumeScaler, previousVolumeScaler))
             {
                 previousVolumeScaler = VolumeScaler;
-                // Unlike the other methods this doesn't check Track for null, so a null Track
-                // throws here.
                 Track.ScaleVolume(VolumeScaler);
             }
 

@@ -51,10 +51,8 @@ namespace AudioTool
             else
             {
                 // We were in the interval timer state, so let's wait for the interval to expire or restart if required
-                if (intervalTimer > 0.0f)
+                if (intervalTimer >= 0.0f)
                 {
-                    // If the rolled interval is zero or less this branch never runs and no further
-                    // playback happens until the track is stopped.
                     intervalTimer -= Time.deltaTime;
 
                     if (intervalTimer <= 0.0f)

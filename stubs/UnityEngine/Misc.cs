@@ -221,7 +221,10 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public float duration = 1f;
+        /// <summary>How long the last emitted particles live once emission has ended.</summary>
+        public float startLifetime = 0.5f;
         private float elapsed;
+        private float lifeLeft;
         internal MinMaxCurve startSpeed = new MinMaxCurve(5f);
 
         public bool isEmitting { get; private set; }
@@ -236,7 +239,16 @@ namespace UnityEngine
 
         public void Stop()
         {
-            isEmitting = false;
+            if (isEmitting)
+            {
+                isEmitting = false;
+                lifeLeft = startLifetime;
+            }
+        }
+
+        public bool IsAlive()
+        {
+            return isEmitting || lifeLeft > 0f;
         }
 
         internal override void EngineEnable()
@@ -252,9 +264,10 @@ namespace UnityEngine
         internal override void EngineFrame()
         {
             elapsed += Time.deltaTime;
+            lifeLeft -= Time.deltaTime;
             if (isEmitting && elapsed >= duration)
             {
-                isEmitting = false;
+                Stop();
             }
         }
 
