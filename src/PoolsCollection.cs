@@ -19,15 +19,11 @@ public class PoolsCollection : MonoBehaviour {
     /// </summary>
     private readonly Dictionary<GameObject, object> poolsByPrefab = new Dictionary<GameObject, object>();
     private static Dictionary<string, Assembly> assembliesByNamespace = new Dictionary<string, Assembly>();
-    private static Assembly executingAssembly;
 
     public string CollectionKey { get { return collectionKey; } }
 
     private void Awake() {
         if (GamePools.AddPoolsCollection(collectionKey, this) == true) {
-            if (executingAssembly == null) {
-                executingAssembly = Assembly.GetExecutingAssembly(); // Call this here so is on main thread
-            }
             for (int i = 0; i < Pools.Count; i++) {
                 PrefabPoolData prefabPoolData = Pools[i];
                 if (prefabPoolData.PrefabPoolItem == null || prefabPoolData.PrefabPoolItem.Prefab == null) {
