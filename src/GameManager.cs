@@ -141,7 +141,7 @@ public class GameManager : Singleton<GameManager>
         // Saves the project's physics step so it can be restored after each slow-motion impact
         // scales it down.
         fixedDeltaTime = Time.fixedDeltaTime;
-        if (!(shockWaveParticlesPrefab != null))
+        if (shockWaveParticlesPrefab == null)
         {
             return;
         }
@@ -308,7 +308,7 @@ public class GameManager : Singleton<GameManager>
         for (int i = 0; i < Instance.players.Count; i++)
         {
             PlayerController other = Instance.players[i];
-            if (!(other == playerController))
+            if (other != playerController)
             {
                 float magnitude = (other.transform.position - playerController.transform.position).magnitude;
                 if (result == null)

@@ -261,7 +261,7 @@ public class PlayerController : YBehaviour
 
     private void ApplyForceToEnterArena()
     {
-        Vector3 directionToCentre = Singleton<GameManager>.Instance.ArenaCentre - transform.position;
+        Vector3 directionToCentre = GameManager.Instance.ArenaCentre - transform.position;
         float distanceFromCentre = directionToCentre.magnitude;
         // The impulse grows with distance and mass, so a body of mass 2 at distance 10 gets 10,
         // which gives a change in speed of 5 toward the centre.

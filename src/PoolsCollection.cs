@@ -103,7 +103,6 @@ public class PoolsCollection : MonoBehaviour {
     private static object CreatePrefabPool(object prefab, int precount, Transform poolTransform) {
         Type type = typeof(PrefabPool<>);
         Type typedPool = type.MakeGenericType(prefab.GetType());
-        object obj = Activator.CreateInstance(typedPool, prefab, precount, poolTransform);
-        return obj;
+        return Activator.CreateInstance(typedPool, prefab, precount, poolTransform);
     }
 }

@@ -136,7 +136,7 @@ public class Sensor : MonoBehaviour
 
     private void RefreshCollidersToIgnore()
     {
-        if (!(collider == null))
+        if (collider != null)
         {
             for (int i = 0; i < collidersToIgnore.Count; i++)
             {
@@ -174,7 +174,7 @@ public class Sensor : MonoBehaviour
     public void RemoveColliderToIgnore(Collider2D collider)
     {
         collidersToIgnore.Remove(collider);
-        if (!(this.collider == null))
+        if (this.collider != null)
         {
             Physics2D.IgnoreCollision(this.collider, collider, false);
         }
