@@ -9,10 +9,6 @@ using UnityEngine;
 [ReferenceInYObject]
 public class PlayerController : YBehaviour
 {
-    private const int MoveHorizontalAction = 0;
-    private const int MoveVerticalAction = 1;
-    private const int FireAction = 2;
-
     public bool DoNotResurrect = false;
     [SerializeField] private int inputPlayerID = 0;
     [SerializeField] protected Rigidbody2D rigidbody2D;
@@ -143,14 +139,14 @@ public class PlayerController : YBehaviour
         // Reset each step and set again only while walking.
         spriteAnimator.SetBool("IsWalking", false);
 
-        Vector2 movementAxis = inputPlayer.GetAxis2D(MoveHorizontalAction, MoveVerticalAction);
+        Vector2 movementAxis = inputPlayer.GetAxis2D(InputActions.Move_Horizontally, InputActions.Move_Vertically);
         bool moves = !movementAxis.IsZero();
-        bool chargePressed = inputPlayer.GetButton(FireAction);
-        bool chargeReleased = inputPlayer.GetButtonUp(FireAction);
+        bool chargePressed = inputPlayer.GetButton(InputActions.Charge);
+        bool chargeReleased = inputPlayer.GetButtonUp(InputActions.Charge);
 
         // The charge sound plays on press even during cooldown; only the movement below is
         // blocked.
-        if (inputPlayer.GetButtonDown(FireAction))
+        if (inputPlayer.GetButtonDown(InputActions.Charge))
         {
             if (fightAudioBank != null)
             {
@@ -194,7 +190,7 @@ public class PlayerController : YBehaviour
         {
             // Remembers how long the button has been held, so the last value before release drives
             // the charge force.
-            chargePressTime = inputPlayer.GetButtonTimePressed(FireAction);
+            chargePressTime = inputPlayer.GetButtonTimePressed(InputActions.Charge);
         }
         else if (chargeReleased)
         {
