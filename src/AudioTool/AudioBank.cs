@@ -20,7 +20,7 @@ namespace AudioTool
         {
             // Every ScriptableObject in this resources folder is cast to IAudioBank, so any asset
             // there that isn't a bank throws InvalidCastException here.
-            var bankAssets = Resources.LoadAll<ScriptableObject>("AudioToolProResources/AudioBanks").Select(x => (IAudioBank) x);
+            var bankAssets = Resources.LoadAll<ScriptableObject>(AudioManager.AudioBanksPath).Select(x => (IAudioBank) x);
 
             // Initalise all bank assets
             foreach (var bankAsset in bankAssets)
