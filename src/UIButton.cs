@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// A Button that also raises C# events on submit, cancel, select, deselect, click and disable. Each
 /// is raised both on the instance and through a static event for listeners covering every button.
 /// </summary>
-public class UIButton : Button, ICancelHandler, IEventSystemHandler
+public class UIButton : Button, ICancelHandler
 {
     public delegate void UIButtonHandler(UIButton button);
 
