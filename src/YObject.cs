@@ -77,8 +77,8 @@ public sealed class YObject : MonoBehaviour
     }
 
     // Check for inherited type and see if it's same as the ybehaviour
-    Type YBehaviourType = typeof(YBehaviour);
-    while ((type = type.BaseType) != YBehaviourType && !properties.TryGetValue(type, out property)) ;
+    Type ybehaviourType = typeof(YBehaviour);
+    while ((type = type.BaseType) != ybehaviourType && !properties.TryGetValue(type, out property)) ;
     // Through a base type, the slot is cleared only if it still holds this very instance.
     if (property != null && ReferenceEquals(property.GetValue(this, null), ybehaviour))
     {
