@@ -18,7 +18,6 @@ public class PoolsCollection : MonoBehaviour {
     /// are prefab GameObjects, so listing the same prefab twice makes Add throw.
     /// </summary>
     private readonly Dictionary<GameObject, object> poolsByPrefab = new Dictionary<GameObject, object>();
-    private static Dictionary<string, Assembly> assembliesByNamespace = new Dictionary<string, Assembly>();
 
     public string CollectionKey { get { return collectionKey; } }
 
@@ -40,14 +39,7 @@ public class PoolsCollection : MonoBehaviour {
                     poolsByPrefab.Add(prefab.gameObject, typedPool);
                 }
                 else {
-                    Assembly prefabAssembly;
-                    // The assembly found for a namespace is cached, and replaced when a type of
-                    // that namespace lives in another assembly.
-                    if (assembliesByNamespace.TryGetValue(prefabType.Namespace, out prefabAssembly) == false || prefabAssembly != prefabType.Assembly) {
-                        prefabAssembly = Assembly.GetAssembly(prefabType);
-                        assembliesByNamespace[prefabType.Namespace] = prefabAssembly;
-                    }
-                    Type convertedType = prefabAssembly.GetType(prefabType.Namespace + "." + prefabType.Name);
+                    Type convertedType = Assembly.GetAssembly(prefabType).GetType(prefabType.Namespace + "." + prefabType.Name);
                     object typedPool = CreatePrefabPool(Convert.ChangeType(prefab, convertedType), prefabPoolData.Precount, transform);
                     poolsByPrefab.Add(prefab.gameObject, typedPool);
                 }
