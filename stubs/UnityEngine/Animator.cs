@@ -63,8 +63,7 @@ namespace UnityEngine
                         {
                             triggers.Remove(t.Trigger);
                         }
-                        AnimatorState previous = current;
-                        foreach (StateMachineBehaviour b in previous.Behaviours)
+                        foreach (StateMachineBehaviour b in current.Behaviours)
                         {
                             b.OnStateExit(this, new AnimatorStateInfo(), 0);
                         }
@@ -78,8 +77,7 @@ namespace UnityEngine
                 return;
             }
             stateTime += updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime;
-            AnimatorState state = current;
-            foreach (StateMachineBehaviour b in state.Behaviours)
+            foreach (StateMachineBehaviour b in current.Behaviours)
             {
                 b.OnStateUpdate(this, new AnimatorStateInfo(), 0);
             }

@@ -230,7 +230,7 @@ namespace UnityEngine
             }
             c.state.awoken = true;
             Send(c, "Awake");
-            if (!(c is Behaviour) || ((Behaviour)c).enabled)
+            if (c.isEnabled)
             {
                 EnableComponent(c);
             }
@@ -270,7 +270,7 @@ namespace UnityEngine
                 {
                     WakeIfReady(c);
                 }
-                else if (!(c is Behaviour) || ((Behaviour)c).enabled)
+                else if (c.isEnabled)
                 {
                     EnableComponent(c);
                 }
@@ -408,7 +408,7 @@ namespace UnityEngine
             {
                 if (go.activeInHierarchy)
                 {
-                    list.AddRange(go.components.OfType<T>().Where(c => c.state.awoken && (!(c is Behaviour) || ((Behaviour)(Component)c).enabled)));
+                    list.AddRange(go.components.OfType<T>().Where(c => c.state.awoken && c.isEnabled));
                 }
             }
             return list;

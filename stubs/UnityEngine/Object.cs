@@ -131,7 +131,7 @@ namespace UnityEngine
                 }
                 foreach (Component c in go.components)
                 {
-                    if (type.IsInstanceOfType(c) && (!(c is Behaviour) || ((Behaviour)c).enabled))
+                    if (type.IsInstanceOfType(c) && c.isEnabled)
                     {
                         found.Add(c);
                     }
@@ -286,6 +286,9 @@ namespace UnityEngine
         internal virtual void EngineDisable() { }
 
         internal virtual void EngineFrame() { }
+
+        /// <summary>Whether the engine sends the component its messages: always, unless it is a disabled Behaviour.</summary>
+        internal virtual bool isEnabled { get { return true; } }
     }
 
     public class Behaviour : Component
@@ -315,6 +318,8 @@ namespace UnityEngine
                 }
             }
         }
+
+        internal override bool isEnabled { get { return enabled; } }
 
         public bool isActiveAndEnabled { get { return !state.destroyed && enabled && gameObject.activeInHierarchy; } }
     }
