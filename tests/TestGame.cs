@@ -50,15 +50,7 @@ namespace Tests
 
         public static T Get<T>(object target, string name)
         {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo field = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (field != null)
-                {
-                    return (T)field.GetValue(target);
-                }
-            }
-            throw new MissingFieldException(name);
+            return (T)Example.Scenes.Field(target, name).GetValue(target);
         }
 
         public static void SetField(object target, string name, object value)
